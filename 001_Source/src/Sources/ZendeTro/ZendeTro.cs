@@ -252,7 +252,7 @@ namespace ZendeTro.OutlookPanes
 							this.singleLineColor = Color.FromArgb(123,164,224);
 							this.titleForeColor = Color.Black;
 							this.subTitleForeColor = Color.Black;
-							this.headerGradientColors = new Drawing.GradientColors(Color.FromArgb(196,218,250),Color.FromArgb(160,191,245));
+							this.headerGradientColors = new ZendeTro.Drawing.GradientColors(Color.FromArgb(196,218,250),Color.FromArgb(160,191,245));
 						}
 						else if(SystemColors.Control.ToArgb() == Color.FromArgb(224,223,227).ToArgb() && 
 							SystemColors.Highlight.ToArgb() == Color.FromArgb(178,180,191).ToArgb())
@@ -263,7 +263,7 @@ namespace ZendeTro.OutlookPanes
 							this.singleLineColor = Color.FromArgb(10,10,10);
 							this.titleForeColor = Color.Black;
 							this.subTitleForeColor = Color.Black;
-							this.headerGradientColors = new Drawing.GradientColors(Color.FromArgb(243,243,247),Color.FromArgb(216,216,230));
+							this.headerGradientColors = new ZendeTro.Drawing.GradientColors(Color.FromArgb(243,243,247),Color.FromArgb(216,216,230));
 						}
 						else if(SystemColors.Control.ToArgb() == Color.FromArgb(236,233,216).ToArgb() && 
 							SystemColors.Highlight.ToArgb() == Color.FromArgb(147,160,112).ToArgb())
@@ -274,7 +274,7 @@ namespace ZendeTro.OutlookPanes
 							this.singleLineColor = Color.FromArgb(10,10,10);
 							this.titleForeColor = Color.Black;
 							this.subTitleForeColor = Color.Black;
-							this.headerGradientColors = new Drawing.GradientColors(Color.FromArgb(242,241,228),Color.FromArgb(218,218,170));
+							this.headerGradientColors = new ZendeTro.Drawing.GradientColors(Color.FromArgb(242,241,228),Color.FromArgb(218,218,170));
 						}
 						else
 						{
@@ -317,7 +317,7 @@ namespace ZendeTro.OutlookPanes
 			Color c1 = SystemColors.ControlLightLight;
 			Color c2 = SystemColors.Control;
 
-			this.headerGradientColors = new Drawing.GradientColors(c1, c2);
+			this.headerGradientColors = new ZendeTro.Drawing.GradientColors(c1, c2);
 		}
 
 		protected override void WndProc(ref Message m)
