@@ -369,7 +369,7 @@ namespace Xceed.SmartUI
           // Is the point a SmartItem ?
           if( smartItem.Bounds.Contains( point ) )
           {
-            if( smartItem.ClickHereItem || smartItem.DesignTimeSelected || ( smartItem.HitTest( point - (Size)smartItem.Bounds.Location ) != SmartItemHitTestType.None ) )
+            if( smartItem.ClickHereItem || smartItem.DesignTimeSelected || ( smartItem.HitTest( point - (Size)smartItem.Bounds.Location ) != SmartItemSection.None ) )
               return smartItem;
           }
 
