@@ -186,6 +186,11 @@ public class OutlookPanesControlTests : IDisposable
 		verbs[1].Invoke();
 		Assert.Equal(1, designed.Panes.Count);
 		Assert.Equal(0, designed.SelectedIndex);
+		// the pane's own designer frames the selected pane and removes it
+		selection.SetSelectedComponents(new object[] { designed.Panes[0] });
+		Assert.True(designed.Panes[0].paintAdornments);
+		host.GetDesigner(designed.Panes[0]).Verbs[0].Invoke();
+		Assert.Equal(0, designed.Panes.Count);
 		surface.Dispose();
 	}
 
