@@ -289,8 +289,7 @@ namespace ZendeTro.OutlookPanes
 
 		private void OnPanePropertyChange(object sender, OutlookPaneProperty property)
 		{
-			if(!inLayout)
-				PerformLayout();
+			PerformLayout();
 		}
 
 		private ArrayList GetVisiblePanes()
