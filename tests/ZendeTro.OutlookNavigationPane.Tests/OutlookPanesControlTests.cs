@@ -213,6 +213,44 @@ public class OutlookPanesControlTests : IDisposable
 		Assert.Throws<ArgumentException>(() => header.ImageIndex = -2);
 	}
 
+	// Under Mono the header is drawn and the client area moved through X, in events that come back later
+	static bool Eventually(Func<bool> condition)
+	{
+		for(int i = 0; i < 100 && !condition(); i++)
+		{
+			System.Threading.Thread.Sleep(20);
+			Application.DoEvents();
+		}
+		return condition();
+	}
+
+	[Fact]
+	public void TheHeaderPanelDrawsItsHeaderAboveItsClientArea()
+	{
+		OutlookPaneHeaderPanel header = new OutlookPaneHeaderPanel();
+		header.Bounds = new Rectangle(200, 0, 100, 100);
+		header.ColorScheme = OutlookPaneHeaderPanelColorScheme.Custom;
+		header.HeaderType = HeaderType.SingleLine;
+		header.SingleLineColor = Color.Red;
+		form.Controls.Add(header);
+		Application.DoEvents();
+		header.HeaderHeight = 40;
+		Assert.True(Eventually(() => header.ClientSize.Height == 60));
+		Assert.Equal(new Point(200, 40), form.PointToClient(header.PointToScreen(Point.Empty)));
+		using(Bitmap screen = new Bitmap(1, 1))
+		using(Graphics g = Graphics.FromImage(screen))
+		{
+			Func<bool> headerIsColor = delegate
+			{
+				g.CopyFromScreen(form.PointToScreen(new Point(250, 20)), Point.Empty, screen.Size);
+				return screen.GetPixel(0, 0).ToArgb() == header.SingleLineColor.ToArgb();
+			};
+			Assert.True(Eventually(headerIsColor));
+			header.SingleLineColor = Color.Blue;
+			Assert.True(Eventually(headerIsColor));
+		}
+	}
+
 	[Fact]
 	public void TheTypeConverterBuildsIconTrayOptionsFromTheGrid()
 	{
