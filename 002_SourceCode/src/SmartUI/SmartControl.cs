@@ -1027,11 +1027,15 @@ namespace Xceed.SmartUI
                 if( m_smartItems != null && m_smartItems.InSetDroppedDownItem == false )
                     m_smartItems.DroppedDownItem = null;
 
-                if( m_theme != null )
+                // A sub SmartControl shares its parent's theme: only the parent disposes it.
+                if( m_theme != null && ( m_parentSmartItem == null || m_parentSmartItem.ParentSmartControl == null || m_theme != m_parentSmartItem.ParentSmartControl.Theme ) )
                 {
                     m_theme.Dispose();
                     m_theme = null;
                 }
+
+                if( m_components != null )
+                    m_components.Dispose();
 
                 if( m_license != null )
                 {

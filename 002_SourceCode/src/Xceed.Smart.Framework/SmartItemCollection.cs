@@ -1178,7 +1178,8 @@ namespace Xceed.SmartUI
 					this.SmartItemsDrawingBounds = new Rectangle( m_bounds.Left + margins.Left, m_bounds.Top + margins.Top,
 						Math.Max( m_bounds.Size.Width - margins.Left - margins.Right, 0 ), Math.Max( m_bounds.Size.Height - margins.Top - margins.Bottom, 0 ) );
 					Refresh( true );
-					Layout.Refresh();
+					if( m_smartLayout != null )
+						m_smartLayout.Refresh();
 
 					if( currentSmartControl != null )
 						currentSmartControl.InvalidateRectangle( m_bounds, this.ParentOffset );
@@ -1693,17 +1694,17 @@ namespace Xceed.SmartUI
 			int item1Index = item1.Index;
 			int item2Index = item2.Index;
 
-			if( item2.Key.Length > 0 )
-				this.RemoveKey( item2.Key );
+			while( m_inDraw )
+			{
+			}
+			m_items[ item2Index ] = item1;
+			item1.SetIndex( item2Index );
 
-			if( item1.Key.Length > 0 )
-				this.RemoveKey( item1.Key );
+			m_items[ item1Index ] = item2;
+			item2.SetIndex( item1Index );
 
-			m_items.RemoveAt( item2Index );
-			Insert( ref item2Index, item1, false );
-
-			m_items.RemoveAt( item1Index );
-			Insert( ref item1Index, item2, false );
+			if( m_smartLayout != null )
+				m_smartLayout.InvokeLayout();
 		}
 
 		void QuickSort( int first, int last )

@@ -433,6 +433,13 @@ namespace ZendeTro.OutlookPanes
 			this.ForceRedraw();
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			if(disposing)
+				Microsoft.Win32.SystemEvents.UserPreferenceChanged -= new Microsoft.Win32.UserPreferenceChangedEventHandler(UserPreferenceChanged);
+			base.Dispose(disposing);
+		}
+
 		private void AutoSetHeaderHeight(HeaderType headerType)
 		{
 			switch(headerType)

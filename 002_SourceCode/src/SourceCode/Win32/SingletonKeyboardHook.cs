@@ -76,7 +76,7 @@ namespace Xceed.SmartUI.Win32
 							if(activedForm == smartControlForm || (activedForm != null && activedForm.ActiveMdiChild == smartControlForm))
 							{
 								Keys key = (Keys)wparam.ToInt32() | Control.ModifierKeys;
-								if(lparam.ToInt32() > 0) // keydown
+								if((int)lparam.ToInt64() > 0) // keydown
 								{
 									if(smartControl.Items.OnShortcut( key ))
 										return true;
