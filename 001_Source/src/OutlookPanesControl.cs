@@ -246,9 +246,12 @@ namespace ZendeTro.OutlookPanes
 
 		internal void SetOutlookPane(int index, OutlookPane pane)
 		{
+			bool wasSelected = GetOutlookPane(index) == selectedPane;
 			Controls.RemoveAt(index);
 			Controls.Add(pane);
 			Controls.SetChildIndex(pane, index);
+			if(wasSelected)
+				SelectedPane = pane;
 		}
 
 		internal void RemoveAllPanes()

@@ -117,6 +117,7 @@ public class OutlookPanesControlTests : IDisposable
 		OutlookPane e = new OutlookPane("E");
 		panes[0] = e;
 		Assert.Same(e, control.Controls[0]);
+		Assert.Same(e, control.SelectedPane);
 		OutlookPane[] copy = new OutlookPane[4];
 		((ICollection)panes).CopyTo(copy, 0);
 		Assert.Equal(new OutlookPane[] { e, b, c, d }, copy);
