@@ -75,8 +75,6 @@ namespace ZendeTro.OutlookPanes
 
     #region Helpers
     private bool IsDesignTime() {
-      string s1=Application.ExecutablePath;
-      s1=s1.ToLower();
       return(Application.ExecutablePath.ToLower().IndexOf("devenv.exe")>-1);
     }
     #endregion

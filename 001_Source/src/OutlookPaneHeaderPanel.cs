@@ -665,7 +665,7 @@ namespace ZendeTro.OutlookPanes
 		/// </summary>
 		[Category("Appearance")]
 			[Description("Specifies the index of the image in the ImageList that is used to display the icon in the header when the header is a gradient.")]
-			[DefaultValue((int)-1)]
+			[DefaultValue(-1)]
 			public int ImageIndex
 		{
 			set

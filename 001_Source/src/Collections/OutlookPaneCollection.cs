@@ -68,7 +68,7 @@ namespace ZendeTro.OutlookPanes.Collections
       get {
         foreach(OutlookPane pane in InnerList) {
           if(pane.Title==title)
-            return (OutlookPane)pane;
+            return pane;
         }
         return null;
       }

@@ -100,7 +100,7 @@ namespace ZendeTro.OutlookPanes.Designers
 
 		private void OnVerbAddPane(object sender, EventArgs e)
 		{
-			OutlookPanesControl summaryControl = (OutlookPanesControl)this.Component;
+			OutlookPanesControl panesControl = (OutlookPanesControl)this.Component;
 			MemberDescriptor memberDescriptor = TypeDescriptor.GetProperties(Component)["Controls"]; 
 			DesignerTransaction t = null;
 			if (DesignerHost != null)
@@ -134,7 +134,7 @@ namespace ZendeTro.OutlookPanes.Designers
 						pane.Title = name;
 					}
 
-					summaryControl.Controls.Add(pane);
+					panesControl.Controls.Add(pane);
 
 					this.RaiseComponentChanged(memberDescriptor, null, null);
 				}
@@ -262,11 +262,11 @@ namespace ZendeTro.OutlookPanes.Designers
 			foreach(IComponent selt in itms)
 			{
 				OutlookPanesControl ctrl = (OutlookPanesControl)this.Control;
-				OutlookPane selTab = (OutlookPane)this.GetPaneOfComponent(selt);
-				if (selTab != null && selTab.Parent == ctrl)
+				OutlookPane pane = this.GetPaneOfComponent(selt);
+				if (pane != null && pane.Parent == ctrl)
 				{
-					if (selTab != null && ctrl.SelectedPane != selTab)
-						ctrl.SelectedPane = selTab;
+					if (pane != null && ctrl.SelectedPane != pane)
+						ctrl.SelectedPane = pane;
 				}
 			}
 
