@@ -2032,7 +2032,7 @@ namespace Xceed.SmartUI
 
         internal void DoMouseMove()
         {
-            this.DoMouseMove( new System.Windows.Forms.MouseEventArgs( 0, 0, 0, 0, 0 ) );
+            this.DoMouseMove( new System.Windows.Forms.MouseEventArgs( MouseButtons.None, 0, 0, 0, 0 ) );
         }
 
 

@@ -10,7 +10,7 @@ namespace Xceed.SmartUI
   {
     [EditorBrowsable( EditorBrowsableState.Advanced )]
     protected SmartControlAccessibleObject( SmartControl owner )
-      : base( (Control)owner )
+      : base( owner )
     {
     }
 

@@ -2416,9 +2416,9 @@ namespace Xceed.SmartUI
 
     public void Refresh()
     {
-      SmartControl scRoot = this.ParentSmartControl;
+      SmartControl parentSmartControl = this.ParentSmartControl;
 
-      if( scRoot != null )
+      if( parentSmartControl != null )
       {
         this.Invalidate( true );
 
@@ -2429,7 +2429,7 @@ namespace Xceed.SmartUI
           this.Invalidate( true );
         }
 
-        scRoot.UpdateInvalidatedRegion();
+        parentSmartControl.UpdateInvalidatedRegion();
       }
     }
 
@@ -2521,15 +2521,15 @@ namespace Xceed.SmartUI
     {
       if( this.CanBeSelected )
       {
-        SmartControl rootSmartControl = this.ParentSmartControl;
+        SmartControl parentSmartControl = this.ParentSmartControl;
 
-        if( rootSmartControl != null )
+        if( parentSmartControl != null )
         {
           // restore the focus  ( In order to do so, we need to give the focus to the SmartControl)
-          if( rootSmartControl.CanSelect && rootSmartControl.CanFocus && !rootSmartControl.SmartDesignMode
-                && !rootSmartControl.Focused && !rootSmartControl.SubControlHasFocus )
+          if( parentSmartControl.CanSelect && parentSmartControl.CanFocus && !parentSmartControl.SmartDesignMode
+                && !parentSmartControl.Focused && !parentSmartControl.SubControlHasFocus )
           {
-            rootSmartControl.Focus();
+            parentSmartControl.Focus();
           }
         }
 
@@ -3160,11 +3160,11 @@ namespace Xceed.SmartUI
 
     internal void PropertyChanged( string propertyName )
     {
-      SmartControl scRoot = this.ParentSmartControl;
+      SmartControl parentSmartControl = this.ParentSmartControl;
 
-      if( ( this.DesignMode == true ) && ( scRoot != null ) )
+      if( ( this.DesignMode == true ) && ( parentSmartControl != null ) )
       {
-        scRoot.Invalidate();
+        parentSmartControl.Invalidate();
       }
     }
 

@@ -1310,7 +1310,7 @@ namespace Xceed.SmartUI
 					{
 						currentSmartControl.CloseDropDown();
 					}
-					if( ( Count > 0 ) && ( ( ( SmartItem )this[ Count - 1 ] ).ClickHereItem ) )
+					if( ( Count > 0 ) && ( this[ Count - 1 ].ClickHereItem ) )
 						RemoveAt( Count - 1 );
 					
 					if(Count>0)
@@ -1840,7 +1840,7 @@ namespace Xceed.SmartUI
 
 					for( int i = position ; i < m_items.Count ; i++ )
 					{
-						( ( SmartItem )this[ i ] ).SetIndex( i + 1 );
+						this[ i ].SetIndex( i + 1 );
 					}
 
 					item.SetIndex( position );
@@ -1926,7 +1926,7 @@ namespace Xceed.SmartUI
 							// Does not work with adornments so better fix it here
 							Region temp = e.Graphics.Clip;
 							currentSmartItem.DoPaint( itemPaintEvents );
-							e.Graphics.TranslateTransform( -itemPaintEvents.SmartPaint.OffsetTransform.X, ( float )-itemPaintEvents.SmartPaint.OffsetTransform.Y );
+							e.Graphics.TranslateTransform( -itemPaintEvents.SmartPaint.OffsetTransform.X, -itemPaintEvents.SmartPaint.OffsetTransform.Y );
 							e.Graphics.Clip = temp;
 
 							itemPaintEvents.SmartPaint.Bounds = new Rectangle( Point.Empty, currentSmartItem.Bounds.Size );

@@ -266,17 +266,17 @@ namespace Xceed.SmartUI
 
     internal void Resize( Size newSize )
     {
-      bool attributeHasChanged;
-      attributeHasChanged = ( ! ( m_containerSize.Width == newSize.Width ) );
+      bool widthHasChanged;
+      widthHasChanged = ( ! ( m_containerSize.Width == newSize.Width ) );
 
-      bool attribute2HasChanged = ( ! (m_containerSize.Height == newSize.Height));
+      bool heightHasChanged = ( ! (m_containerSize.Height == newSize.Height));
 
       m_containerSize = newSize;
 
       if( UpdateIsLocked )
         return;
 
-      if( attributeHasChanged || attribute2HasChanged )
+      if( widthHasChanged || heightHasChanged )
         OnResize();
     }
 

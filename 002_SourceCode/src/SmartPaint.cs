@@ -825,9 +825,7 @@ namespace Xceed.SmartUI
         return 0;
 
       //+ 1 to fix incomplete painting (...) of string
-      int iStringWidth = ( int )( FontUtils.MeasureString( m_graphics, text, m_font, m_stringFormat ).Width + 1 );
-
-      return iStringWidth;
+      return ( int )( FontUtils.MeasureString( m_graphics, text, m_font, m_stringFormat ).Width + 1 );
     }
 
     Point m_offsetTransform = Point.Empty;

@@ -658,7 +658,7 @@ namespace Xceed.SmartUI.Forms
         owner.Deactivate += new EventHandler( this.ParentForm_Deactivate );
         if( owner.IsMdiChild )
         {
-          m_parentMdiForm = ( ( Form )owner ).ParentForm;
+          m_parentMdiForm = owner.ParentForm;
           if( m_parentMdiForm != null )
           {
             m_parentMdiForm.MdiChildActivate += new EventHandler( this.ParentForm_Deactivate );

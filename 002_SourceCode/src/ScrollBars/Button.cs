@@ -260,22 +260,22 @@ namespace Xceed.SmartUI.ScrollBars
       SmartItemCollection smartItemCollection = this.ContainingCollection.AssociatedCollection;
 
       // Perform the scrollbar action based on the button being clicked
-      int access = 10;
+      int scrollAmount = 10;
       if( this is Shaft )
-        access = int.MaxValue;
+        scrollAmount = int.MaxValue;
       switch( m_buttonType )
       {
         case ScrollButtonType.Up:
-          smartItemCollection.DoVerticalScroll( -access );
+          smartItemCollection.DoVerticalScroll( -scrollAmount );
           break;
         case ScrollButtonType.Down:
-          smartItemCollection.DoVerticalScroll( access );
+          smartItemCollection.DoVerticalScroll( scrollAmount );
           break;
         case ScrollButtonType.Left:
-          smartItemCollection.DoHorizontalScroll( -access );
+          smartItemCollection.DoHorizontalScroll( -scrollAmount );
           break;
         case ScrollButtonType.Right:
-          smartItemCollection.DoHorizontalScroll( access );
+          smartItemCollection.DoHorizontalScroll( scrollAmount );
           break;
         default:
           break;

@@ -162,8 +162,8 @@ namespace Xceed.SmartUI.VirtualControls
 					((TextBoxEx)this.Control).SelectedText = value;
 				else
 				{
-					string selected = m_text.Remove( this.m_selectionStart,this.m_selectionLength );
-					this.Text = selected.Insert( this.m_selectionStart, value );
+					string unselected = m_text.Remove( this.m_selectionStart,this.m_selectionLength );
+					this.Text = unselected.Insert( this.m_selectionStart, value );
 					this.m_selectionLength = 0;
 				}
 			}
@@ -230,7 +230,7 @@ namespace Xceed.SmartUI.VirtualControls
 			if(Control == null)
 				return m_backColor;
 
-			return ((Control)this.Control).BackColor;
+			return this.Control.BackColor;
 		  }
 		  set
 		  {
@@ -239,7 +239,7 @@ namespace Xceed.SmartUI.VirtualControls
 				m_backColor = value;
 
 				if(Control != null)
-					((Control)this.Control).BackColor = value;
+					this.Control.BackColor = value;
 
 				OnBackColorChanged(EventArgs.Empty);
 				SmartItem.Invalidate();
@@ -312,7 +312,7 @@ namespace Xceed.SmartUI.VirtualControls
 			if(Control == null)
 				return m_foreColor;
 
-			return ((Control)this.Control).ForeColor;
+			return this.Control.ForeColor;
 		  }
 		  set
 		  {
@@ -321,7 +321,7 @@ namespace Xceed.SmartUI.VirtualControls
 				m_foreColor = value;
 
 				if(Control != null)
-					((Control)Control).ForeColor = value;
+					Control.ForeColor = value;
 
 				OnForeColorChanged(EventArgs.Empty);
 				this.SmartItem.Invalidate();
@@ -355,7 +355,7 @@ namespace Xceed.SmartUI.VirtualControls
 			if(Control == null)
 				return m_text;
 
-			return ((Control)this.Control).Text;
+			return this.Control.Text;
 		  }
 		  set
 		  {
@@ -367,7 +367,7 @@ namespace Xceed.SmartUI.VirtualControls
 					SmartItem.Invalidate();
 				else
 				{
-					((Control)this.Control).Text = value;
+					this.Control.Text = value;
 				}
 
 				OnTextChanged(EventArgs.Empty);
