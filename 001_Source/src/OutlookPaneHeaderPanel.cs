@@ -171,6 +171,7 @@ namespace ZendeTro.OutlookPanes
 					{
 						g.DrawString(title, titleFont, b, titleRect, sf_title);
 					}					
+					sf_title.Dispose();
 				}
 
 				if(this.subTitle.Length > 0)
@@ -191,6 +192,7 @@ namespace ZendeTro.OutlookPanes
 						{
 							g.DrawString(subTitle, subTitleFont, b, subTitleRect, sf);
 						}					
+						sf.Dispose();
 					}
 				}
 			}
@@ -330,8 +332,8 @@ namespace ZendeTro.OutlookPanes
 				callBase = false;
 				base.WndProc(ref m);
 
-				int x = m.LParam.ToInt32() & 0xFFFF;
-				int y = (m.LParam.ToInt32() & ~0xFFFF) >> 16;
+				int x = (short)((int)m.LParam.ToInt64() & 0xFFFF);
+				int y = ((int)m.LParam.ToInt64() & ~0xFFFF) >> 16;
 				Point pt = this.PointToClient(new Point(x,y));
 				if(pt.Y < 0)
 				{
@@ -373,10 +375,10 @@ namespace ZendeTro.OutlookPanes
 								if(this.Width > 0)
 								{
 									Rectangle headerRect = new Rectangle(0, 0, Width, this.headerHeight);
-									Region oldClip = g.Clip.Clone();
+									using(Region oldClip = g.Clip, headerClip = new Region(headerRect))
 									try
 									{
-										g.Clip = new Region(headerRect);
+										g.Clip = headerClip;
 										DrawHeader(g, headerRect);
 									}
 									finally
