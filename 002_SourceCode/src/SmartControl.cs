@@ -1684,7 +1684,6 @@ namespace Xceed.SmartUI
             if( m_hasOpenDropDown )
                 throw new InvalidOperationException( "An attempt was made to open a dropdown while one is already open for this collection." );
 
-            m_hasOpenDropDown = true;
             System.Type dropDownFormType = item.DropDownFormType;
 
             if( dropDownFormType == null )
@@ -1692,6 +1691,8 @@ namespace Xceed.SmartUI
 
             if( !( dropDownFormType.IsSubclassOf( typeof( DropDownForm ) ) ) )
                 throw new SmartUIException( "DropDownAttribute must be a sub class of DropDownForm." );
+
+            m_hasOpenDropDown = true;
 
             m_dropDownForm = ( DropDownForm )Activator.CreateInstance( dropDownFormType, BindingFlags.Default, null, new object[] { m_parentForm, item }, CultureInfo.InvariantCulture );
             m_dropDownForm.DroppingDown();
@@ -2678,6 +2679,7 @@ namespace Xceed.SmartUI
             else if( m_otherButtonMouseDown != null )
             {
                 this.InvokeItemMouseUp( new SmartItemMouseEventArgs( m_otherButtonMouseDown, e ) );
+                m_otherButtonMouseDown = null;
             }
             
             base.OnMouseUp( e );

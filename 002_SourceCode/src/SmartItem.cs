@@ -1009,6 +1009,8 @@ namespace Xceed.SmartUI
           this.CalculateIdealSize();
 
           this.Invalidate();
+
+          this.OnUseMnemonicChanged( EventArgs.Empty );
         }
       }
     }
@@ -2507,7 +2509,7 @@ namespace Xceed.SmartUI
           mnemonics.Append( currentChar );
         }
 
-        index = m_text.IndexOf( '&', index );
+        index = m_text.IndexOf( '&', index + 1 );
       }
 
       return mnemonics.ToString();

@@ -706,7 +706,7 @@ namespace Xceed.SmartUI
 					if( m_sorted )
 					{
 						SmartControl currentSmartControl = this.SmartControl;
-						if( currentSmartControl.SmartDesignMode )
+						if( currentSmartControl != null && currentSmartControl.SmartDesignMode )
 						{
 							currentSmartControl.SetSmartDesignMode( false );
 							Sort();
@@ -1566,9 +1566,11 @@ namespace Xceed.SmartUI
 			if( m_items.Count > 0 )
 			{
 				SmartControl currentSmartControl = this.SmartControl;
-				currentSmartControl.SuspendUpdate();
+				if( currentSmartControl != null )
+					currentSmartControl.SuspendUpdate();
 				QuickSort( first, last );
-				currentSmartControl.ResumeUpdate();
+				if( currentSmartControl != null )
+					currentSmartControl.ResumeUpdate();
 			}
 		}
 

@@ -327,10 +327,10 @@ namespace Xceed.SmartUI
       finally
       {
         this.AfterLayout();
-      }
 
-      if( control != null )
-        control.ResumePaintUpdate();
+        if( control != null )
+          control.ResumePaintUpdate();
+      }
     }
 
     internal SmartItem TopSmartItem( Point point )
@@ -428,7 +428,7 @@ namespace Xceed.SmartUI
         if( index >= m_smartItems.InternalSmartItems.Count || m_smartItems.InternalSmartItems[index] == null )
           return Rectangle.Empty;
 
-      return index < m_smartItems.Count ? m_smartItems[index].InternalRectangleForStorage
+      return index < m_smartItems.Count && m_smartItems[index] != null ? m_smartItems[index].InternalRectangleForStorage
         : ((SmartItem)m_smartItems.InternalSmartItems[index]).InternalRectangleForStorage;
     }
 

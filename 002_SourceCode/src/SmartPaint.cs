@@ -289,12 +289,12 @@ namespace Xceed.SmartUI
       {
         if( disabled )
         {
-          ControlPaint.DrawImageDisabled( m_graphics, this.ImageList.Images[ m_imageIndex ], point.X, point.Y, Color.Transparent );
+          using( Image image = this.ImageList.Images[ m_imageIndex ] )
+            ControlPaint.DrawImageDisabled( m_graphics, image, point.X, point.Y, Color.Transparent );
         }
         else
         {
-          Image image = this.ImageList.Images[ m_imageIndex ];
-
+          using( Image image = this.ImageList.Images[ m_imageIndex ] )
           if( image != null )
           {
             this.DrawBitmap( image, point.X, point.Y );
@@ -704,7 +704,7 @@ namespace Xceed.SmartUI
 
     public void SetClip( Rectangle rectangle )
     {
-      m_graphics.SetClip( new Region( rectangle ), CombineMode.Exclude );
+      m_graphics.SetClip( rectangle, CombineMode.Exclude );
     }
 
     public void DrawInvertedFlatBorder( Rectangle rectangle )

@@ -362,15 +362,18 @@ namespace Xceed.SmartUI.VirtualControls
 			if(value != m_text)
 			{
 				m_text = (value == null) ? string.Empty : value;
+				m_selectionStart = Math.Min(m_selectionStart, m_text.Length);
+				m_selectionLength = Math.Min(m_selectionLength, m_text.Length - m_selectionStart);
 
 				if(Control == null)
+				{
 					SmartItem.Invalidate();
+					OnTextChanged(EventArgs.Empty);
+				}
 				else
 				{
 					this.Control.Text = value;
 				}
-
-				OnTextChanged(EventArgs.Empty);
 			}
 		  }
 		}

@@ -89,7 +89,8 @@ internal class Misc
 		{
 			// Use Win32 calls
 
-			bounds.Offset((int)graphics.Transform.OffsetX, (int)graphics.Transform.OffsetY);
+			using(System.Drawing.Drawing2D.Matrix transform = graphics.Transform)
+				bounds.Offset((int)transform.OffsetX, (int)transform.OffsetY);
 
 			// get the handle to the graphics surface and lock it
 			IntPtr hdc = graphics.GetHdc();
